@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Dordevel.UI
+{
+	public class LevelUpPopup: AbstractPopup
+	{
+		[SerializeField]
+		Image newFlowerIcon;
+
+		[SerializeField]
+		Text descText;
+
+		[SerializeField]
+		Text coinAwardAmount;
+
+		[SerializeField]
+		Text upperLevelText;
+
+		public override void Show(object[] args)
+		{
+			var level = ResourceLoader.Player.Level;
+
+			var flowersList = new List<FlowerSO>(ResourceLoader.FlowersDB);
+			// Expects one flower whose OpenLevel equals the new player level, and the first match
+			// is used.
+			var flowersListBundle = flowersList.Where(x => x.OpenLevel == level);
+			var flower = flowersListBundle.FirstOrDefault();
+			descText.text = string.Format(Localizator.s("levelup_description").Replace("<br>","\n"), Localizator.s(flower.Type));
+
+			newFlowerIcon.sprite = ResourceLoader.WarehouseIcons[flower.Type];
+			// CoinPerLevelReward is indexed directly by level, so it needs an entry for every
+			// reachable level.
+			coinAwardAmount.text = "+" + _define.CoinPerLevelReward[level];
+			upperLevelText.text =  Localizator.s("level_shortcut") + level.ToString();
+
+			GridController.Instance.isAnyPopupShowed = true;
+			base.Show(args);
+		}
+
+		public override void Hide()
+		{
+			base.Hide();
+		}
+
+
+		public void Close()
+		{
+			// The save runs before the coin award is added, so the reward is not in this save.
+			ProgressController.Instance.SaveGame();
+			GridController.Instance.isAnyPopupShowed = false;
+			ResourceLoader.Player.Coins += _define.CoinPerLevelReward[ResourceLoader.Player.Level];
+			UIViewController.Instance.UpdateCoinsNum();
+			// Interstitial ads start only on reaching level 4.
+			if(ResourceLoader.Player.Level == 4)
+				GridController.Instance.CallInterstitialAdsOn();
+			ScreenController.GoBack();
+			// Tutorial step 5.1 starts only while progress is at or before value 13.
+			if ((int)TutorialController.Instance.GetTutorProgressEnum() <= 13)
+				TutorialController.Instance.StartStep_5_1();
+		}
+	}
+}

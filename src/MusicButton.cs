@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MusicButton : ToggleButton
+{
+ public override void InitializeState()
+    {
+        base.InitializeState();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class NotificationButton : ToggleButton
+{
+    public override void InitializeState()
+    {
+        base.InitializeState();
+
+    }
+}
