@@ -66,10 +66,8 @@ public class FieldMovementController : MonoBehaviour
                             // frame time and halved, so a 40 px move at 0.02 s moves the camera
                             // 0.4 units.
                             Camera.main.transform.Translate(-touchDeltaPosition.x * Time.deltaTime/2, 0, 0);
-                            // The parallax offset is only refreshed on rightward finger moves
-                            // here, so after leftward moves the offsets lag until a clamp or a
-                            // later rightward move.
-                            if (touchDeltaPosition.x > 0)
+                            // The parallax offset is refreshed on every horizontal finger move.
+                            if (touchDeltaPosition.x != 0)
                             {
                                 ParallaxEffect();
                             }
@@ -78,7 +76,7 @@ public class FieldMovementController : MonoBehaviour
                     {
                         Vector2 touchDeltaPosition = Input.GetTouch(0).deltaPosition;
                         Camera.main.transform.Translate(-touchDeltaPosition.x * Time.deltaTime / 2, 0, 0);
-                        if (touchDeltaPosition.x > 0)
+                        if (touchDeltaPosition.x != 0)
                         {
                             ParallaxEffect();
                         }

@@ -57,13 +57,13 @@ public class MixController : MonoBehaviour
         {
             BaseObject mixingObj = mixingCell.GetObj();
 
-            string mixingType = mixingObj.Type() == ObjectType.flower? ((Flower)mixingObj).GetSO().Type : ((Building)mixingObj).GetSO().Type;
-            int mixingLvl = mixingObj.Type() == ObjectType.flower? ((Flower)mixingObj).GetSO().Level : ((Building)mixingObj).GetSO().Level;
+            string mixingType = mixingObj.Type() == ObjType.flower? ((Flower)mixingObj).GetSO().Type : ((Building)mixingObj).GetSO().Type;
+            int mixingLvl = mixingObj.Type() == ObjType.flower? ((Flower)mixingObj).GetSO().Level : ((Building)mixingObj).GetSO().Level;
 
             if(mixingLvl == pulledLvl && mixingType == pulledType)
             {
            
-                int mixingMaxMergeLvl = mixingObj.Type() == ObjectType.flower? ((Flower)mixingObj).GetSO().MaxMergeLevel : ((Building)mixingObj).GetSO().MaxMergeLevel;
+                int mixingMaxMergeLvl = mixingObj.Type() == ObjType.flower? ((Flower)mixingObj).GetSO().MaxMergeLevel : ((Building)mixingObj).GetSO().MaxMergeLevel;
 
                 if(mixingLvl < mixingMaxMergeLvl)
                 {
@@ -102,7 +102,7 @@ public class MixController : MonoBehaviour
                 else
                 {
                     SetMixResuls(mixingCell,pulledLvl, pulledType);
-                    SetMixResuls(originCell,mixingLvl, mixingType);
+                    SetMixResuls(originCell, pulledBaseObject);
                 }
                 return;
             }
@@ -181,7 +181,7 @@ public class MixController : MonoBehaviour
     {
         var current = (Flower) baseObject;
 
-        if (current.GetCount() < current.GetSO().MaximumIncome[current.GetSO().Level])
+        if (current.GetCount() < current.GetSO().MaximumIncome[current.GetSO().Level - 1])
         {
             current.GetTimer().SetPaused(false);
         }

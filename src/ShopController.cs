@@ -156,8 +156,8 @@ public class ShopController : MonoBehaviour
                 ResourceLoader.Player.Coins -= ResourceLoader.FlowerShopCost[shopButtons[shopButtonsGO.IndexOf(button)].Type];
                 
                 int dependOnBoostFactor = 1; 
-                // Either purchase doubles the factor. Owning both still gives 2, not 4.
-                if (PlayerPrefs.GetInt(_define.DoubledFlowersInApp, 0) == 1 || PlayerPrefs.GetInt(_define.BoostedUpdatedPot, 0) == 1)
+                // The upgraded-pot purchase or boost gives a level-2 pot. Owning both still gives 2.
+                if (PlayerPrefs.GetInt(_define.UpgradedPotInApp, 0) == 1 || PlayerPrefs.GetInt(_define.BoostedUpdatedPot, 0) == 1)
                 {
 	                dependOnBoostFactor = 2;
                 }
