@@ -48,10 +48,10 @@ namespace Dordevel.UI
 
 		public void Close()
 		{
-			// The save runs before the coin award is added, so the reward is not in this save.
-			ProgressController.Instance.SaveGame();
 			GridController.Instance.isAnyPopupShowed = false;
 			ResourceLoader.Player.Coins += _define.CoinPerLevelReward[ResourceLoader.Player.Level];
+			// Saved after the coin award is added, so the reward is in this save.
+			ProgressController.Instance.SaveGame();
 			UIViewController.Instance.UpdateCoinsNum();
 			// Interstitial ads start only on reaching level 4.
 			if(ResourceLoader.Player.Level == 4)
