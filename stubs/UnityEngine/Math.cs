@@ -136,6 +136,7 @@ namespace UnityEngine
         public static int Abs(int value) { return Math.Abs(value); }
         public static float Abs(float value) { return Math.Abs(value); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
     }
 
     /// <summary>

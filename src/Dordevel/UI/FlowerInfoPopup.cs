@@ -93,10 +93,9 @@ namespace Dordevel.UI
 			while (true)
 			{
 				var left = flower.GetTimer().RemainingTime();
-				int min = (int)left / 60;
-				int sec = (int)left % 60;
-				// Rounds partial seconds up, e.g. 59.3 s left shows 00:60 and 0 s shows 00:00.
-				sec += left > 0 ? 1 : 0;
+				// Whole seconds rounded up, e.g. 59.3 s left shows 01:00 and 0 s shows 00:00.
+				int min = Mathf.CeilToInt(left) / 60;
+				int sec = Mathf.CeilToInt(left) % 60;
 
 				harvestTimeCountText.text = string.Format("{0:D2}:{1:D2} " + Localizator.s("flower_sec"), min, sec);
 				currAmountText.text = flower.GetCount().ToString() + "/" + flower.GetSO().MaximumIncome[flower.GetSO().Level - 1];
