@@ -57,6 +57,7 @@ namespace Host
                     output.Write(ScreenText.Render());
                     break;
                 case "quit":
+                    PlayerPrefs.Save();
                     QuitAsked = true;
                     break;
                 default:
