@@ -136,12 +136,29 @@ namespace Host
             return go.name == name || go.name == name + "(Clone)";
         }
 
+        /// <summary>
+        /// While a popup is open, its backdrop catches every touch outside it.
+        /// </summary>
         public static IEnumerable<Button> ClickableButtons()
         {
-            return ScreenText.Hierarchy()
-                .Where(go => go.activeInHierarchy)
+            List<GameObject> active = ScreenText.Hierarchy().Where(go => go.activeInHierarchy).ToList();
+            List<Transform> popups = active.Where(go => go.GetComponent<Dordevel.UI.AbstractPopup>() != null).Select(go => go.transform).ToList();
+            return active
                 .Select(go => go.GetComponent<Button>())
-                .Where(b => b != null && b.enabled && b.interactable && !Blocked(b.transform));
+                .Where(b => b != null && b.enabled && b.interactable && !Blocked(b.transform))
+                .Where(b => popups.Count == 0 || popups.Any(p => Inside(b.transform, p)));
+        }
+
+        private static bool Inside(Transform t, Transform ancestor)
+        {
+            for (; t != null; t = t.parent)
+            {
+                if (t == ancestor)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static bool Blocked(Transform t)

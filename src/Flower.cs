@@ -38,12 +38,12 @@ public class Flower : BaseObject
         }
 
         // Restoring with time left: the crops still to come are remainingTime divided by the
-        // seconds per crop, and the rest count as already grown. For example, 60 s/4 crops with 30
-        // s left gives fullcount 2 and count 2.
+        // seconds per crop, rounded up, and the rest count as already grown. For example, 60 s/4
+        // crops with 30 s left gives fullcount 2 and count 2, and with 29 s left still 2 and 2.
         if (remainingTime != 0)
         {
             float currentCountTime = flower.IncomeTime[flower.Level - 1] / flower.MaximumIncome[flower.Level -1];
-            int fullcount = (int)(remainingTime / currentCountTime);
+            int fullcount = Mathf.CeilToInt((float)(remainingTime / currentCountTime));
             count = flower.MaximumIncome[flower.Level - 1] - fullcount;
             time = (float)remainingTime;
             timr = new Timers.Timer(time / fullcount, (uint)fullcount, IncreaseCropCount);

@@ -540,14 +540,17 @@ public class TutorialController : MonoBehaviour
 
     #region 4_3
     /// <summary>
-    /// Requires cell1 and cell2 to be set. The hand moves from cell1 to cell2 in 0.75 s and jumps
-    /// back to cell1 on each repeat, with no limit to the repeats.
+    /// cell1 and cell2 fall back to the tutorial cells. The hand moves from cell1 to cell2 in 0.75 s
+    /// and jumps back to cell1 on each repeat, with no limit to the repeats.
     /// </summary>
     public void StartStep_4_3()
     {
         UIViewController.Instance.ClosePopupsForTutor();
         gestureController.ResetTutoHideState();
         step_4_3.SetActive(true);
+        // After a relaunch the cells are unset and the tutorial cells are used.
+        if (cell1 == null) GridController.Instance.GetTutorCell();
+        if (cell2 == null) GridController.Instance.GetSecondTutorCell();
 
         step_4_3_hand.transform.position = cell1.transform.position;
         LeanTween.move(step_4_3_hand, cell2.transform.position, 0.75f).setLoopCount(-1);

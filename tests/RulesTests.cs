@@ -53,19 +53,19 @@ namespace Tests
         public void RestoredPotsCountCropsAlreadyGrownAndFinishOnTime()
         {
             Game game = Play.NewGame();
-            // 13 s for 3 crops, 10 s left: (int)(10 / 4.33) = 2 still to come, so 1 counts as grown.
+            // 13 s for 3 crops, 10 s left: 10 / 4.33 rounded up = 3 still to come, none grown yet.
             Flower growing = Pot(game, 9, _define.Bellflowers, 1, 10);
             Flower full = Pot(game, 10, _define.Buttercups, 3, 0, true);
 
-            Has(growing, 1, false);
+            Has(growing, 0, false);
             Assert.Equal(10f, growing.GetTimer().RemainingTime(), 3);
             game.Wait(0.2f);
             Has(full, 8, true);
-            game.Wait(4.6f);
-            Has(growing, 1, false);
+            game.Wait(3f);
+            Has(growing, 0, false);
             game.Wait(0.4f);
-            Has(growing, 2, false);
-            game.Wait(4.9f);
+            Has(growing, 1, false);
+            game.Wait(6.5f);
             Has(growing, 3, true);
             game.Wait(40f);
             Has(growing, 3, true);

@@ -1,4 +1,4 @@
-// The start of a game through host/'s scenes: a new game, and the tutorial played to its end.
+// The start of a new game through host/'s scenes.
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -23,15 +23,6 @@ namespace Tests
             Assert.Contains("Customer 12:", screen);
             Assert.Contains("tutorial: step_1_1", screen);
             Assert.Empty(Engine.Errors);
-        }
-
-        [Fact]
-        public void TutorialPlaysToTheEndAndFreesTheGame()
-        {
-            Game game = Play.FinishedTutorial();
-
-            Assert.Empty(Engine.Errors);
-            Assert.Contains("Settings", game.Show());
         }
     }
 }

@@ -272,8 +272,15 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
+        /// <summary>
+        /// A GameObject has one transform: asking for a Transform or RectTransform returns it.
+        /// </summary>
         public Component AddComponent(Type type)
         {
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                return transform;
+            }
             Component component = (Component)Activator.CreateInstance(type, true);
             Attach(component);
             Engine.AwakeHierarchy(this);
