@@ -78,10 +78,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// Plays the tutorial from a new game to its end: the first seed, the cut, the tutorial
-        /// order, the second seed, the merge, a second order for the level up, the last steps.
+        /// Plays the tutorial from a new game through the first seed, the cut and the tutorial
+        /// order, up to step 4_1 (the second seed), which shows 5 s later.
         /// </summary>
-        public static Game FinishedTutorial()
+        public static Game TutorialToSecondSeed()
         {
             Game game = NewGame();
             game.Click("Tutor1_1");
@@ -94,6 +94,16 @@ namespace Tests
             game.Click("Tutor3_2");
             game.Wait(1);
             game.Click("Tutor3_3");
+            return game;
+        }
+
+        /// <summary>
+        /// Plays the tutorial from a new game to its end: the first seed, the cut, the tutorial
+        /// order, the second seed, the merge, a second order for the level up, the last steps.
+        /// </summary>
+        public static Game FinishedTutorial()
+        {
+            Game game = TutorialToSecondSeed();
             game.Wait(6);
             game.Click("Seed1");
             game.Click("Tutor4_2");

@@ -155,19 +155,8 @@ namespace Tests
         [Fact]
         public void TutorialRelaunchedMidwayResumesAtTheSavedStep()
         {
-            Game game = Play.NewGame();
-            game.Click("Tutor1_1");
-            game.Click("Seed1");
-            game.Click("Tutor1_3");
-            game.Click("Tutor2_1");
-            game.Wait(11);
-            game.Cut(10, 4);
-            game.Click("Tutor3_1");
-            game.Click("Tutor3_2");
-            game.Wait(1);
-            game.Click("Tutor3_3");
-
-            game = Play.Relaunch();
+            Play.TutorialToSecondSeed();
+            Game game = Play.Relaunch();
             Step(game, null, "step_4_1");
             Step(game, "Seed1", "step_4_2");
             Assert.Equal("Buttercups", game.PotAt(9, 4).GetSO().Type);
