@@ -138,7 +138,7 @@ namespace Host
             {
                 bool active = clickable.Contains(customer.GetGameObject().GetComponent<Button>());
                 string order = string.Join(" + ", customer.GetOrder().Select(kv => kv.Value + " " + kv.Key));
-                string name = active ? "Customer " + ++index : "(leaving)";
+                string name = active ? "Customer " + ++index : "(not clickable)";
                 s.AppendLine("  " + name + ": " + order + " for " + customer.GetReward() + " coins" + (customer.GetState() ? ", ready" : ""));
             }
         }
