@@ -44,7 +44,7 @@ public class BoosterButtonHightlighter : MonoBehaviour
 
     private void UpdateButtonState()
     {
-        // Read only in Init, so later sprite changes do not alter state.
+        // Read in Init and before each sweep, so the sweeps follow the current sprite.
         state = parentSpriteRenderer.sprite.name == _define.BoosterOffButtonSpriteName ? true : false;
     }
 
@@ -56,6 +56,7 @@ public class BoosterButtonHightlighter : MonoBehaviour
             // Float Random.Range includes its upper bound, so each wait is 10 to 21 seconds.
             var t = UnityEngine.Random.Range(minTime, maxTime + 1);
             yield return new WaitForSeconds(t);
+            UpdateButtonState();
             if (state && transform.parent.gameObject.activeSelf)
             {
                 LeanTween.moveY(highlight1Rect, -245, 0.7f);

@@ -44,7 +44,8 @@ public class GestureController : MonoBehaviour
         posMouse.z = 10;
 
         //обработка касания к ячейке+++++++++++++++++++++++++++++++++++++++++++++++++
-        if (Input.touchCount > 0 && !GridController.Instance.isAnyPopupShowed)
+        // While a popup is open only the end of a drag is taken, so the pulled flower is put back.
+        if (Input.touchCount > 0 && (!GridController.Instance.isAnyPopupShowed || IsDragging && (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)))
         {
             if (Input.GetTouch(0).phase == TouchPhase.Began)
 
@@ -121,7 +122,7 @@ public class GestureController : MonoBehaviour
             }
 
             //отпускаем цветок____________________________________________________________
-            if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
             {
                 if (IsDragging)
                 {
@@ -132,6 +133,7 @@ public class GestureController : MonoBehaviour
                     //если поймали ничего, то mixing заполняем mixing cell нулевым объектом
                     Cell mixing = null;
 
+                    if (Input.GetTouch(0).phase == TouchPhase.Ended)
                     {
                         RaycastHit2D hit2D = Physics2D.Raycast(posMouse, Vector3.forward);
                         if (hit2D.collider != null && hit2D.collider.GetComponent<Cell>() != null)
@@ -140,15 +142,15 @@ public class GestureController : MonoBehaviour
 
                         }
                     }
-                    // mixing is null when the drop missed every cell, and handlers must accept
-                    // that.
+                    // mixing is null when the drop missed every cell or the system canceled the
+                    // touch, and handlers must accept that.
                     if (OnMix != null) { OnMix(mixing, touchedCell, touchedFlower.GetSO().Level, touchedFlower.GetSO().Type, pulledObjectBackUp, EventArgs.Empty); }
 
                     //Предыдущие параметры затемнений сбрасываем
                     GridController.Instance.UnDarkCells();
                     isMergePossibilityCalculated = false;
                 }
-                else if (touchedFlower != null)
+                else if (touchedFlower != null && Input.GetTouch(0).phase == TouchPhase.Ended)
                 {
                     // A tap without a drag opens flower info, but only after the tutorial is
                     // complete.

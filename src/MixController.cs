@@ -101,15 +101,15 @@ public class MixController : MonoBehaviour
                 }
                 else
                 {
-                    SetMixResuls(mixingCell,pulledLvl, pulledType);
-                    SetMixResuls(originCell, pulledBaseObject);
+                    SetMixResuls(mixingCell, pulledBaseObject);
+                    SetMixResuls(originCell, mixingObj);
                 }
                 return;
             }
             else
             {
-                Flower pulledFlower = (Flower) pulledBaseObject;
-                Flower mixingFlower = (Flower) mixingCell.GetObj();
+                BaseObject pulledFlower = pulledBaseObject;
+                BaseObject mixingFlower = mixingCell.GetObj();
 
                 SetMixResuls(mixingCell,pulledFlower);
                 SetMixResuls(originCell,mixingFlower);
@@ -179,14 +179,14 @@ public class MixController : MonoBehaviour
 
     void SetMixResuls(Cell cell, BaseObject baseObject)
     {
-        var current = (Flower) baseObject;
+        var current = baseObject as Flower;
 
-        if (current.GetCount() < current.GetSO().MaximumIncome[current.GetSO().Level - 1])
+        if (current != null && current.GetCount() < current.GetSO().MaximumIncome[current.GetSO().Level - 1])
         {
             current.GetTimer().SetPaused(false);
         }
 
-        Flower flower = (Flower) baseObject;
+        BaseObject flower = baseObject;
         flower.StandedCells = new Cell[]{cell};
         GridController.Instance.SpawnObjectAtCell(cell, flower);
         ProgressController.Instance.SaveGame();

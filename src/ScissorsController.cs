@@ -112,8 +112,9 @@ public class ScissorsController : MonoBehaviour
             // whatever the camera gives.
             posMouse.z = 10f;
 
-            // Only the first touch is read, and no input is taken while any popup is open.
-            if (Input.touchCount > 0 && !GridController.Instance.isAnyPopupShowed)
+            // Only the first touch is read, and no input is taken while any popup is open, except
+            // the end of a drag.
+            if (Input.touchCount > 0 && (!GridController.Instance.isAnyPopupShowed || Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled))
             {
                 if (Input.GetTouch(0).phase == TouchPhase.Began)
                 {
@@ -190,7 +191,7 @@ public class ScissorsController : MonoBehaviour
                 }
 
 
-                if (Input.GetTouch(0).phase == TouchPhase.Ended && isHarvestMode)
+                if ((Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled) && isHarvestMode)
                 {
                     InitiateEndScissorsMove();
                     isHarvestMode = false;

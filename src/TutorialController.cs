@@ -398,9 +398,10 @@ public class TutorialController : MonoBehaviour
     public void StartStep_3_1()
     {
         UIViewController.Instance.ClosePopupsForTutor();
-        ScissorsController.Instance.SetInteractPossibility(false);
-        // Closes 2_3 first if it is still open, so both overlays never show together.
+        // Closes 2_3 first if it is still open, so both overlays never show together and the
+        // scissors it frees are locked again.
         if (step_2_3.activeSelf)FinishStep_2_3();
+        ScissorsController.Instance.SetInteractPossibility(false);
         step_3_1.SetActive(true);
     }
 

@@ -89,7 +89,7 @@ public class UIViewController : MonoBehaviour
     }
 
     /// <summary>
-    /// The booster buttons change only while the UpgradedPotInApp pref is not 1. The settings
+    /// Each booster button changes only while its own in-app pref is not 1. The settings
     /// button always follows b.
     /// </summary>
     public void SetCommonButtonsVisivility(bool b)
@@ -100,7 +100,7 @@ public class UIViewController : MonoBehaviour
         }
         
         settingsButton.SetActive(b);
-        if (PlayerPrefs.GetInt(_define.UpgradedPotInApp, 0) != 1)
+        if (PlayerPrefs.GetInt(_define.DoubledFlowersInApp, 0) != 1)
         {
             boostDoubleButton.SetActive(b);
         }
@@ -138,8 +138,8 @@ public class UIViewController : MonoBehaviour
         float levelScale = (float)playerCurrentLevelCash / (float)playerMaxLevelCash;
 
         // Recursion applies one level-up per call, each with its own sound and popup, until Exp
-        // falls below the next threshold.
-        if (levelScale >= 1)
+        // falls below the next threshold or the last level in ExpOnLevel is reached.
+        if (levelScale >= 1 && ResourceLoader.Player.Level < _define.ExpOnLevel.Length - 1)
         {
             ResourceLoader.Player.Level++;
             SoundController.Instance.PlaySound(_define.LevelUp);

@@ -168,12 +168,13 @@ public static class _define
 
     /// <summary>
     /// Total experience at which each level starts: level L spans ExpOnLevel[L - 1] to
-    /// ExpOnLevel[L]. One experience per completed order.
+    /// ExpOnLevel[L], so the last level is 30, the last to unlock a flower. One experience per
+    /// completed order.
     /// </summary>
     public static readonly int[] ExpOnLevel =
     {
         0, 2, 5, 9, 14, 20, 27, 35, 44, 54, 65, 77, 90, 104, 119, 135,
-        152, 170, 189, 209, 230, 252, 275, 299, 324, 350, 377, 405, 434, 464, 495, 527
+        152, 170, 189, 209, 230, 252, 275, 299, 324, 350, 377, 405, 434, 464, 495
     };
 
     /// <summary>

@@ -256,6 +256,19 @@ namespace Tests
             Assert.Equal(1, Pot(free).GetSO().Level);
             Assert.Equal(3, Pots(game, 1).Length + Pots(game, 2).Length);
             Assert.DoesNotContain(Cells(game), Dark);
+
+            // The system cancels the touch halfway over another cell: the pot goes back and grows on.
+            Flower pot = Pot(free);
+            Vector2 start = Camera.main.WorldToScreenPoint(free.transform.position);
+            Vector2 over = Camera.main.WorldToScreenPoint(game.CellPosition(10, 4));
+            foreach ((TouchPhase phase, Vector2 at) in new[] { (TouchPhase.Began, start), (TouchPhase.Moved, over), (TouchPhase.Canceled, over) })
+            {
+                Input.SetTouch(phase, at, at - start);
+                Engine.Frame();
+            }
+            Assert.False(GestureController.Instance.GetDragState());
+            Assert.Same(pot, free.GetObj());
+            Assert.False(pot.GetTimer().IsPaused());
             Assert.Empty(Engine.Errors);
         }
 
@@ -280,9 +293,9 @@ namespace Tests
 
             Assert.Equal(new[] { 3, 3 }, new[] { Pot(top).GetSO().Level, Pot(other).GetSO().Level });
             Assert.Equal(stock, ResourceLoader.SupplyCounts["Buttercups"]);
-            Assert.Equal(new[] { crops[0], 0 }, new[] { Pot(top).GetCount(), Pot(other).GetCount() });
+            Assert.Equal(new[] { crops[1], crops[0] }, new[] { Pot(top).GetCount(), Pot(other).GetCount() });
             game.Wait(5);
-            Assert.True(Pot(top).GetCount() > crops[0]);
+            Assert.True(Pot(other).GetCount() > crops[0]);
         }
 
         [Fact]

@@ -99,11 +99,12 @@ namespace Tests
 
         /// <summary>
         /// Plays the tutorial from a new game to its end: the first seed, the cut, the tutorial
-        /// order, the second seed, the merge, a second order for the level up, the last steps.
+        /// order, the second seed, the merge, a second order for the level up, the last steps; from
+        /// the second seed on, in the given game.
         /// </summary>
-        public static Game FinishedTutorial()
+        public static Game FinishedTutorial(Game game = null)
         {
-            Game game = TutorialToSecondSeed();
+            game = game ?? TutorialToSecondSeed();
             game.Wait(6);
             game.Click("Seed1");
             game.Click("Tutor4_2");

@@ -233,6 +233,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ABoostPaidDuringTheTutorialStaysHiddenWhenTheTutorialShowsTheButtons()
+        {
+            Game game = Play.TutorialToSecondSeed();
+            Billing.Store.AnswerPaidForTest(true);
+            Dordevel.Purchasing.Purchaser.Instance.BuyProductWithId(_define.DoubledFlowersInApp);
+            Play.FinishedTutorial(game);
+            Assert.DoesNotContain("DoubleBoost", Buttons(game));
+            Assert.Contains("UpgradeBoost", Buttons(game));
+        }
+
+        [Fact]
         public void BackKeyQuitsFromTheGameScreenButNotFromAPopup()
         {
             Game game = Play.NewGame();

@@ -56,13 +56,17 @@ namespace Tests
             // 13 s for 3 crops, 10 s left: 10 / 4.33 rounded up = 3 still to come, none grown yet.
             Flower growing = Pot(game, 9, _define.Bellflowers, 1, 10);
             Flower full = Pot(game, 10, _define.Buttercups, 3, 0, true);
+            // 2 s left, less than one crop's 4.33 s: the last crop still to come, in 2 s.
+            Flower late = Pot(game, 11, _define.Bellflowers, 1, 2);
 
             Has(growing, 0, false);
+            Has(late, 2, false);
             Assert.Equal(10f, growing.GetTimer().RemainingTime(), 3);
             game.Wait(0.2f);
             Has(full, 8, true);
             game.Wait(3f);
             Has(growing, 0, false);
+            Has(late, 3, true);
             game.Wait(0.4f);
             Has(growing, 1, false);
             game.Wait(6.5f);

@@ -51,8 +51,8 @@ namespace Dordevel.UI
 
         private IScreen TryFindScreenInCreated(Type type)
         {
-            // Null entries are dropped before matching.
-            _createdScreenList.RemoveAll(item => item == null);
+            // Null and destroyed entries are dropped before matching.
+            _createdScreenList.RemoveAll(item => (item as UnityEngine.Object) == null);
             for (var i = 0; i < _createdScreenList.Count; i++)
                 if (_createdScreenList[i].GetType() == type)
                     return _createdScreenList[i];
