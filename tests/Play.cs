@@ -72,6 +72,24 @@ namespace Tests
             return match.Success ? int.Parse(match.Groups[1].Value) : 0;
         }
 
+        /// <summary>
+        /// Shortcut to the given level and experience with a warehouse that fills any order, then
+        /// cuts the pot at (10, 4), which marks the orders ready, and serves the first ready one.
+        /// </summary>
+        public static void ServeOrderAt(this Game game, int level, int exp)
+        {
+            ResourceLoader.Player.Level = level;
+            ResourceLoader.Player.Exp = exp;
+            foreach (string type in ResourceLoader.SupplyCounts.Keys.ToList())
+            {
+                ResourceLoader.SupplyCounts[type] = 999;
+            }
+            game.Wait(21);
+            game.Cut(10, 4);
+            game.Click("Customer", game.ReadyCustomer());
+            game.Wait(1);
+        }
+
         public static Flower PotAt(this Game game, int x, int y)
         {
             return (Flower)game.CellAt(x, y).GetObj();

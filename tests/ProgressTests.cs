@@ -101,17 +101,8 @@ namespace Tests
             game.Click("LevelUpClose");
             Assert.Equal(1, Interstitials(game));
 
-            // Shortcut to one order before the end of level 30, the last in the table: it stays.
-            ResourceLoader.Player.Level = 30;
-            ResourceLoader.Player.Exp = 494;
-            foreach (string type in ResourceLoader.SupplyCounts.Keys.ToList())
-            {
-                ResourceLoader.SupplyCounts[type] = 999;
-            }
-            game.Wait(12);
-            Harvest(game);
-            game.Click("Customer", game.ReadyCustomer());
-            game.Wait(1);
+            // One order before the end of level 30, the last in the table: it stays.
+            game.ServeOrderAt(30, 494);
             Assert.Equal(30, ResourceLoader.Player.Level);
             Assert.Contains("popups: none", game.Show());
             Assert.Empty(Engine.Errors);

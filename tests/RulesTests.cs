@@ -1,6 +1,5 @@
 // Rules the game's own classes carry: a pot's crop timers (fresh, restored with time left, restored
 // full), the text table, the screen stack and the interstitial switch kept across launches.
-using System.Linq;
 using Dordevel.UI;
 using Host;
 using UnityEngine;
@@ -117,17 +116,8 @@ namespace Tests
             game.Click("SettingsClose");
             Assert.Equal(0, Dordevel.DordevelLocator.getPlugin().InterstitialCount);
 
-            // Shortcut to one order before level 4, with a warehouse that fills any order.
-            ResourceLoader.Player.Level = 3;
-            ResourceLoader.Player.Exp = 8;
-            foreach (string type in ResourceLoader.SupplyCounts.Keys.ToList())
-            {
-                ResourceLoader.SupplyCounts[type] = 999;
-            }
-            game.Wait(21);
-            game.Cut(10, 4);
-            game.Click("Customer", game.ReadyCustomer());
-            game.Wait(1);
+            // One order before level 4.
+            game.ServeOrderAt(3, 8);
             game.Click("LevelUpClose");
             Assert.Equal(4, ResourceLoader.Player.Level);
 
