@@ -73,11 +73,11 @@ public class GestureController : MonoBehaviour
 
                 if (touchedFlower != null)
                 {
-                    int tutorProgress = (int)TutorialController.Instance.GetTutorProgressEnum();
-                    int tutorProgressTo = 11;
-                    int tutorProgressFrom = 10;
-                    // The 4_3 tutorial step is hidden once, when tutorial progress is exactly 11.
-                    // Dragging is only allowed past progress 10.
+                    var tutorProgress = TutorialController.Instance.GetTutorProgressEnum();
+                    var tutorProgressTo = TutorialProgressState.tutorialStep4_3;
+                    var tutorProgressFrom = TutorialProgressState.tutorialStep4_2;
+                    // The 4_3 tutorial step is hidden once, when tutorial progress is exactly 4_3.
+                    // Dragging is only allowed past step 4_2.
                     if (isNeedToHideTutorStep && tutorProgress <= tutorProgressTo && tutorProgress > tutorProgressFrom)
                     {
                         isNeedToHideTutorStep = false;

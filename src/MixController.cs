@@ -25,9 +25,9 @@ public class MixController : MonoBehaviour
 
     void MixElements(Cell mixingCell, Cell originCell, int pulledLvl, string pulledType, BaseObject pulledBaseObject, System.EventArgs e)
     {
-        int currentProgress = (int) TutorialController.Instance.GetTutorProgressEnum();
-        int mergeTutorialUpperBorder =11;
-        int mergeTutorialLowerBorder =10;
+        var currentProgress = TutorialController.Instance.GetTutorProgressEnum();
+        var mergeTutorialUpperBorder = TutorialProgressState.tutorialStep4_3;
+        var mergeTutorialLowerBorder = TutorialProgressState.tutorialStep4_2;
 
         if(mixingCell == null)
         {

@@ -258,8 +258,8 @@ public class OrderQueue : MonoBehaviour
 
             if (counter == types.Count)
             {
-                int currentTutorProgress = (int) TutorialController.Instance.GetTutorProgressEnum();
-                int orderTutorialBorder = 6;
+                var currentTutorProgress = TutorialController.Instance.GetTutorProgressEnum();
+                var orderTutorialBorder = TutorialProgressState.tutorialStep3_1;
 
                 if (currentTutorProgress <= orderTutorialBorder && isTutorOrderCompleteNeed)
                 {

@@ -104,7 +104,7 @@ public class ProgressController
         }
         else
         {
-            save.tutorCurrStep = 15;
+            save.tutorCurrStep = (int)TutorialProgressState.tutorial_complete;
 
         }
         

@@ -48,9 +48,9 @@ public class ScissorsController : MonoBehaviour
 
     public void SetInteractPossibility(bool b)
     {
-        // Tutorial progress values 5, 6 and 7 are the only states where disabling input also ends
+        // Tutorial steps 2_3, 3_1 and 3_2 are the only states where disabling input also ends
         // an active drag, restores the collider and saves.
-        if(((int) TutorialController.Instance.GetTutorProgressEnum() == 6) || ((int)TutorialController.Instance.GetTutorProgressEnum() == 7) || ((int)TutorialController.Instance.GetTutorProgressEnum() == 5)) 
+        if((TutorialController.Instance.GetTutorProgressEnum() == TutorialProgressState.tutorialStep3_1) || (TutorialController.Instance.GetTutorProgressEnum() == TutorialProgressState.tutorialStep3_2) || (TutorialController.Instance.GetTutorProgressEnum() == TutorialProgressState.tutorialStep2_3)) 
         { 
             if (!(b))
                 {
@@ -160,7 +160,7 @@ public class ScissorsController : MonoBehaviour
                                 {
                                     // The tutorial harvest step is resolved only once, and the
                                     // branch depends on whether one or more flowers were cut.
-                                    if ((int) TutorialController.Instance.GetTutorProgressEnum() <= 4 && !isTutorHarvestComplete)
+                                    if (TutorialController.Instance.GetTutorProgressEnum() <= TutorialProgressState.tutorialStep2_2 && !isTutorHarvestComplete)
                                     {
                                         isTutorHarvestComplete = true;
                                         if (flower.GetCount() > 1)

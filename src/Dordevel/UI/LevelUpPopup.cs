@@ -57,8 +57,8 @@ namespace Dordevel.UI
 			if(ResourceLoader.Player.Level == 4)
 				GridController.Instance.CallInterstitialAdsOn();
 			ScreenController.GoBack();
-			// Tutorial step 5.1 starts only while progress is at or before value 13.
-			if ((int)TutorialController.Instance.GetTutorProgressEnum() <= 13)
+			// Tutorial step 5.1 starts only while progress is at or before that step.
+			if (TutorialController.Instance.GetTutorProgressEnum() <= TutorialProgressState.tutorialStep5_1)
 				TutorialController.Instance.StartStep_5_1();
 		}
 	}
