@@ -17,7 +17,7 @@ public class Flower : BaseObject
     {
         flower = flowerSO;
 
-        Timers.Timer timr = null;
+        Timers.Timer newTimer = null;
 
         // A flower restored as full starts one below the maximum and gets a single 0.1 s tick,
         // which tops it up and sets isFull.
@@ -25,7 +25,7 @@ public class Flower : BaseObject
         {
             count = flower.MaximumIncome[flower.Level - 1] - 1;
             time = 0.1f;
-            timr = new Timers.Timer(time, (uint)1, IncreaseCropCount);
+            newTimer = new Timers.Timer(time, (uint)1, IncreaseCropCount);
         }
 
         if (remainingTime == 0 && currCount == 0 && isFull == false)
@@ -34,7 +34,7 @@ public class Flower : BaseObject
             time = flower.IncomeTime[flower.Level - 1];
             // A fresh flower gets MaximumIncome ticks spread over IncomeTime. For example, 60 s
             // and 4 crops give a tick every 15 s, repeated 4 times.
-            timr = new Timers.Timer(time / flower.MaximumIncome[flower.Level - 1], (uint)flower.MaximumIncome[flower.Level - 1], IncreaseCropCount);
+            newTimer = new Timers.Timer(time / flower.MaximumIncome[flower.Level - 1], (uint)flower.MaximumIncome[flower.Level - 1], IncreaseCropCount);
         }
 
         // Restoring with time left: the crops still to come are remainingTime divided by the
@@ -46,11 +46,11 @@ public class Flower : BaseObject
             int fullcount = Mathf.CeilToInt((float)(remainingTime / currentCountTime));
             count = flower.MaximumIncome[flower.Level - 1] - fullcount;
             time = (float)remainingTime;
-            timr = new Timers.Timer(time / fullcount, (uint)fullcount, IncreaseCropCount);
+            newTimer = new Timers.Timer(time / fullcount, (uint)fullcount, IncreaseCropCount);
             
         }
 
-        SetTimer(timr);
+        SetTimer(newTimer);
         Timers.TimersManager.SetTimer(this, GetTimer());
     }
     public bool GetFullState()
@@ -83,9 +83,9 @@ public class Flower : BaseObject
         isFull = false;
         time = flower.IncomeTime[flower.Level - 1];
         count = 0;
-        Timers.Timer timr;
-        timr = new Timers.Timer(time / flower.MaximumIncome[flower.Level - 1], (uint)flower.MaximumIncome[flower.Level - 1], IncreaseCropCount);
-        SetTimer(timr);
+        Timers.Timer newTimer;
+        newTimer = new Timers.Timer(time / flower.MaximumIncome[flower.Level - 1], (uint)flower.MaximumIncome[flower.Level - 1], IncreaseCropCount);
+        SetTimer(newTimer);
         Timers.TimersManager.SetTimer(this, GetTimer());
     }
 

@@ -81,19 +81,19 @@ public class GridController : MonoBehaviour
     /// </summary>
     public void CalculateMergePossibility(Cell cell)
     {
-        List<Cell> cellsopen = cells.Where(x => x.GetState() == CellState.open).ToList();
+        List<Cell> openCells = cells.Where(x => x.GetState() == CellState.open).ToList();
         CellsLevelsDarken = new Dictionary<Cell, int>();
-        for (int i = 0; i < cellsopen.Count; i++)
+        for (int i = 0; i < openCells.Count; i++)
         {
 
-            if (cellsopen[i].GetObj() != null)
+            if (openCells[i].GetObj() != null)
             {
-                FlowerSO badPulled = ((Flower)cellsopen[i].GetObj()).GetSO();
-                FlowerSO successPulled = ((Flower)cell.GetObj()).GetSO();
-                if (badPulled.Level != successPulled.Level || badPulled.Type != successPulled.Type)
+                FlowerSO otherFlower = ((Flower)openCells[i].GetObj()).GetSO();
+                FlowerSO pulledFlower = ((Flower)cell.GetObj()).GetSO();
+                if (otherFlower.Level != pulledFlower.Level || otherFlower.Type != pulledFlower.Type)
                 {
 
-                    CellsLevelsDarken.Add(cellsopen[i], badPulled.Level);
+                    CellsLevelsDarken.Add(openCells[i], otherFlower.Level);
                 }
 
             }
@@ -166,22 +166,22 @@ public class GridController : MonoBehaviour
             // Loading saved state sets cell states and objects, so the free list is built only
             // after that, from open cells without an object.
             ResourceLoader.Init(cells);
-            List<Cell> cellso = new List<Cell>();
+            List<Cell> openCells = new List<Cell>();
             for (int i = 0; i < cells.Length; i++)
             {
                 if (cells[i].GetState() == CellState.open)
                 {
-                    cellso.Add(cells[i]);
+                    openCells.Add(cells[i]);
                 }
             }
-            freeCells = new List<Cell>(cellso);
-            for (int i = 0; i < cellso.Count; i++)
+            freeCells = new List<Cell>(openCells);
+            for (int i = 0; i < openCells.Count; i++)
             {
-                if (cellso[i].GetObj() != null)
+                if (openCells[i].GetObj() != null)
                 {
 
 
-                    freeCells.Remove(cellso[i]);
+                    freeCells.Remove(openCells[i]);
                 }
             }
 

@@ -165,12 +165,12 @@ public class MixController : MonoBehaviour
     void SetMixResuls(Cell cell, int lvl, string type)
     {
 
-        Flower pulledFlower = (Flower) cell.GetObj();
-        pulledFlower.ClearTimer();
+        Flower replacedFlower = (Flower) cell.GetObj();
+        replacedFlower.ClearTimer();
 
-        FlowerSO sO = ResourceLoader.CreateFlower(type,lvl);
+        FlowerSO flowerSO = ResourceLoader.CreateFlower(type,lvl);
 
-        Flower flower = new Flower(sO, 0, 0, false);
+        Flower flower = new Flower(flowerSO, 0, 0, false);
         flower.StandedCells = new Cell[]{cell};
 
         GridController.Instance.SpawnObjectAtCell(cell, flower);

@@ -145,11 +145,11 @@ public class OrderQueue : MonoBehaviour
         switch (sprites.Count)
         {
             case 1:
-                foreach (var matril  in splashParticles)
+                foreach (var material  in splashParticles)
                 {
-                    matril.mainTexture = sprites[0].texture;
+                    material.mainTexture = sprites[0].texture;
                     GameObject currentParticle = Instantiate(customerSplashParticles, customerPosition, Quaternion.identity);
-                    currentParticle.GetComponent<ParticleSystemRenderer>().material = matril;
+                    currentParticle.GetComponent<ParticleSystemRenderer>().material = material;
                     splashParticleList.Add(currentParticle);
                 }
 
@@ -233,7 +233,7 @@ public class OrderQueue : MonoBehaviour
     {
         for (int i = 0; i < customers.Count; i++)
         {
-            OrderElement[] oe = customers[i].GetCustomerView().GetActiveOrderLayout().GetOrderElements();
+            OrderElement[] orderElements = customers[i].GetCustomerView().GetActiveOrderLayout().GetOrderElements();
             Dictionary<string, int> order = customers[i].GetOrder();
             List<string> types = order.Keys.ToList();
 
@@ -245,12 +245,12 @@ public class OrderQueue : MonoBehaviour
 
                 if (ResourceLoader.SupplyCounts[type] >= amount)
                 {
-                    oe[j].SetOrderElementState(true);
+                    orderElements[j].SetOrderElementState(true);
                     counter++;
                 }
                 else
                 {
-                    oe[j].SetOrderElementState(false);
+                    orderElements[j].SetOrderElementState(false);
                 }
             }
 

@@ -305,7 +305,6 @@ public static class ResourceLoader
 
         TutorialController.Instance.SetTutorProgressState(TutorialProgressState.tutorialStep1_1);
 
-        //1
         Cell c = cells.Where(x => x.GetX() == 9 && x.GetY() == 2).First();
         // The open starting area is the 3x3 block x 9..11, y 2..4.
         SetDefaultCellState(c);
@@ -361,12 +360,12 @@ public static class ResourceLoader
     /// <summary>
     /// Создает цветок на основе модели
     /// </summary>
-    public static FlowerSO CreateFlower(string type, int v)
+    public static FlowerSO CreateFlower(string type, int level)
     {
         // Requires a template of this type in FlowersDB, otherwise First() throws. Only the four
         // values below are copied from the template onto the new instance.
         var flowerTemplate = FlowersDB.Where(x => x.Type == type).First();
-        var flower = FlowerSO.CreateInstance(type, v);
+        var flower = FlowerSO.CreateInstance(type, level);
         flower.MaxMergeLevel = flowerTemplate.MaxMergeLevel;
         flower.MaximumIncome = flowerTemplate.MaximumIncome;
         flower.OpenLevel = flowerTemplate.OpenLevel;
@@ -391,14 +390,14 @@ public static class ResourceLoader
     {
         // Expects Player to be assigned already: on this path the fields are written onto the
         // existing object, and no new player is created here as it is in LoadDefaultNewGameData.
-        var athleteInfo = ProgressController.Instance.LoadGame();
-        Player.Coins = athleteInfo.Coins;
-        Player.Level = athleteInfo.Level;
+        var save = ProgressController.Instance.LoadGame();
+        Player.Coins = save.Coins;
+        Player.Level = save.Level;
         // A saved Exp of zero is treated as "not stored" and replaced by the table value for the
         // current level. Level 1 reads ExpOnLevel[0], so a saved Level of 0 or below would index
         // out of range.
-        if (athleteInfo.Exp != 0)
-            Player.Exp = athleteInfo.Exp;
+        if (save.Exp != 0)
+            Player.Exp = save.Exp;
         else
             Player.Exp = _define.ExpOnLevel[Player.Level - 1];
 
@@ -409,75 +408,75 @@ public static class ResourceLoader
 
         for (int i = 0; i < cells.Length; i++)
         {
-            cells[i].SetState((CellState)athleteInfo.CellState[i]);
+            cells[i].SetState((CellState)save.CellState[i]);
             // An empty type string marks a cell with no flower. Such a cell gets only its state
             // restored and no object is spawned on it.
-            if (athleteInfo.Type[i] != string.Empty)
+            if (save.Type[i] != string.Empty)
             {
-                FlowerSO flow = null;
-                Flower f = null;
+                FlowerSO flowerSO = null;
+                Flower flower = null;
 
                 // When RemainingTime is null, every flower is restored as not ready and has zero
                 // time left, whatever its state was at save time.
-                if (athleteInfo.RemainingTime != null)
+                if (save.RemainingTime != null)
                 {
 
                     // Elapsed time is measured on the local clock (DateTime.Now) against SaveTime,
                     // which is read as ticks. If the device clock moved back, the elapsed time is
                     // negative: the flower stays unfinished and its remaining time grows.
                     var now = DateTime.Now;
-                    var savedTime = new DateTime(athleteInfo.SaveTime);
+                    var savedTime = new DateTime(save.SaveTime);
                     // A flower counts as finished once the time away is at least the time it had
                     // left. For example, with 120 s remaining and 150 s elapsed, the flower is
                     // restored as ready.
-                    var flowIsFinished = (now - savedTime).TotalSeconds >= athleteInfo.RemainingTime[i] ? true : false;
-                    if (athleteInfo.isCellFullOfFlowers[i] || flowIsFinished)
+                    var flowerIsFinished = (now - savedTime).TotalSeconds >= save.RemainingTime[i];
+                    if (save.isCellFullOfFlowers[i] || flowerIsFinished)
                     {
-                        flow = CreateFlower(athleteInfo.Type[i], athleteInfo.FlowerLevel[i]);
-                        f = new Flower(flow, 0, 0, true);
+                        flowerSO = CreateFlower(save.Type[i], save.FlowerLevel[i]);
+                        flower = new Flower(flowerSO, 0, 0, true);
                     }
-                    else if (!athleteInfo.isCellFullOfFlowers[i] && !flowIsFinished)
+                    else if (!save.isCellFullOfFlowers[i] && !flowerIsFinished)
                     {
                         // Remaining time is reduced by the time spent away. For example, with 300
                         // s saved and 120 s elapsed, the flower resumes with 180 s left.
-                        var actualRemainingTime = athleteInfo.RemainingTime[i] - (now - savedTime).TotalSeconds;
-                        flow = CreateFlower(athleteInfo.Type[i], athleteInfo.FlowerLevel[i]);
-                        f = new Flower(flow, actualRemainingTime, 0, false);
+                        var actualRemainingTime = save.RemainingTime[i] - (now - savedTime).TotalSeconds;
+                        flowerSO = CreateFlower(save.Type[i], save.FlowerLevel[i]);
+                        flower = new Flower(flowerSO, actualRemainingTime, 0, false);
                     }
                 }
                 else
                 {
-                    flow = CreateFlower(athleteInfo.Type[i], athleteInfo.FlowerLevel[i]);
-                    f = new Flower(flow, 0, 0, false);
+                    flowerSO = CreateFlower(save.Type[i], save.FlowerLevel[i]);
+                    flower = new Flower(flowerSO, 0, 0, false);
                 }
 
                 // A restored flower always occupies exactly one cell, the cell it was saved on.
-                f.StandedCells = new Cell[] { cells[i] };
-                GridController.Instance.SpawnObjectAtCell(cells[i], f);
+                flower.StandedCells = new Cell[] { cells[i] };
+                GridController.Instance.SpawnObjectAtCell(cells[i], flower);
             }
         }
 
 
         // SupplyCounts is empty on this path, because the zero defaults are added only for a new
         // game. Flower types missing from the save therefore have no key at all.
-        for (int i = 0; i < athleteInfo.WarehouseTypes.Count; i++)
+        for (int i = 0; i < save.WarehouseTypes.Count; i++)
         {
-            var type = athleteInfo.WarehouseTypes[i];
+            var type = save.WarehouseTypes[i];
             // IndexOf returns the first match. If a type appears twice in WarehouseTypes, both
             // passes read the first amount, and the later amount is ignored.
-            var index = athleteInfo.WarehouseTypes.IndexOf(type);
+            var index = save.WarehouseTypes.IndexOf(type);
 
             if (!SupplyCounts.ContainsKey(type))
-                SupplyCounts.Add(type, athleteInfo.WarehouseAmount[index]);
+                SupplyCounts.Add(type, save.WarehouseAmount[index]);
             else
-                SupplyCounts[type] = athleteInfo.WarehouseAmount[index];
+                SupplyCounts[type] = save.WarehouseAmount[index];
 
         }
 
         // The tutorial step is restored only when it was saved. Otherwise the tutorial controller
         // keeps its current state.
-        if (athleteInfo.tutorCurrStep != null)
-            TutorialController.Instance.SetTutorProgressState((TutorialProgressState)athleteInfo.tutorCurrStep);
+        if (save.tutorCurrStep != null)
+            TutorialController.Instance.SetTutorProgressState((TutorialProgressState)save.tutorCurrStep);
 
     }
 

@@ -152,10 +152,10 @@ public class ScissorsController : MonoBehaviour
                     {
                         if (hit.collider.GetComponent<Cell>() != null)
                         {
-                            var act = hit.collider.GetComponent<Cell>();
-                            if (act.GetObj() != null)
+                            var cell = hit.collider.GetComponent<Cell>();
+                            if (cell.GetObj() != null)
                             {
-                                var flower = (Flower)act.GetObj();
+                                var flower = (Flower)cell.GetObj();
                                 if (flower.GetCount() > 0)
                                 {
                                     // The tutorial harvest step is resolved only once, and the
@@ -182,7 +182,7 @@ public class ScissorsController : MonoBehaviour
                                     {
                                         { _define.FlowerID, ResourceLoader.SummaryCutted} 
                                     });
-                                    GridController.Instance.HarvestCrops(act, flower);
+                                    GridController.Instance.HarvestCrops(cell, flower);
                                 }
                             }
                         }

@@ -33,11 +33,11 @@ public class ShopController : MonoBehaviour
 	        // order. First throws if there are more buttons than flowers.
 	        var lowestLevelFlower = shoplist.OrderBy(x => x.OpenLevel).First();
 
-	        var gg = ResourceLoader.Player.Level >= lowestLevelFlower.OpenLevel ? ShopButtonState.open : ShopButtonState.closed;
+	        var buttonState = ResourceLoader.Player.Level >= lowestLevelFlower.OpenLevel ? ShopButtonState.open : ShopButtonState.closed;
 	        shopButtons.Add(new shopButton
 	        {
 		        Type = lowestLevelFlower.Type,
-		        ShopBunttonState = gg
+		        ShopBunttonState = buttonState
 	        });
 
 			if (shopButtons[i].ShopBunttonState == ShopButtonState.open)
@@ -155,15 +155,15 @@ public class ShopController : MonoBehaviour
             {
                 ResourceLoader.Player.Coins -= ResourceLoader.FlowerShopCost[shopButtons[shopButtonsGO.IndexOf(button)].Type];
                 
-                int dependOnBoostFactor = 1; 
+                int startLevel = 1; 
                 // The upgraded-pot purchase or boost gives a level-2 pot. Owning both still gives 2.
                 if (PlayerPrefs.GetInt(_define.UpgradedPotInApp, 0) == 1 || PlayerPrefs.GetInt(_define.BoostedUpdatedPot, 0) == 1)
                 {
-	                dependOnBoostFactor = 2;
+	                startLevel = 2;
                 }
 
                 Flower newFlower =
-                    new Flower(ResourceLoader.CreateFlower(shopButtons[shopButtonsGO.IndexOf(button)].Type, dependOnBoostFactor), 0, 0, false);
+                    new Flower(ResourceLoader.CreateFlower(shopButtons[shopButtonsGO.IndexOf(button)].Type, startLevel), 0, 0, false);
                 
                 newFlower.StandedCells = new[] {cell};
                 

@@ -8,7 +8,7 @@ public class ShopInAppController : MonoBehaviour
 {
 	private IPurchaser _purchaser;
 	
-	private PurchaseInfo[] pinfo;
+	private PurchaseInfo[] purchasesInfo;
 	
 	
 	private void Awake()
@@ -33,9 +33,9 @@ public class ShopInAppController : MonoBehaviour
 	/// </summary>
 	public string GetBoostPrice(int i)
 	{
-		if (pinfo != null)
+		if (purchasesInfo != null)
 		{
-			return pinfo[i].PriceString;
+			return purchasesInfo[i].PriceString;
 		}
 
 		return string.Empty;
@@ -49,6 +49,6 @@ public class ShopInAppController : MonoBehaviour
 			yield return new WaitForSeconds(.5f);
 		}
 
-		pinfo = _purchaser.GetPurchasesInfo();
+		purchasesInfo = _purchaser.GetPurchasesInfo();
 	}
 }

@@ -46,12 +46,12 @@ public class SoundController : MonoBehaviour
 		}
 	}
 
-	public void PlaySound(string n)
+	public void PlaySound(string soundName)
 	{
 		// A clip already playing is not restarted. An unknown name throws.
-		if (!Sounds[n].isPlaying)
+		if (!Sounds[soundName].isPlaying)
 		{
-			Sounds[n].Play();
+			Sounds[soundName].Play();
 		}
 	}
 }

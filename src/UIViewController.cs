@@ -133,9 +133,9 @@ public class UIViewController : MonoBehaviour
     {
         // Level must be at least 1 and within ExpOnLevel. For example, thresholds 100 and 250 with
         // Exp 160 give a fill of 60/150 = 0.4.
-        int playerMaxLevelCash = _define.ExpOnLevel[ResourceLoader.Player.Level] - _define.ExpOnLevel[ResourceLoader.Player.Level - 1];
-        int playerCurrentLevelCash = ResourceLoader.Player.Exp - _define.ExpOnLevel[ResourceLoader.Player.Level - 1];
-        float levelScale = (float)playerCurrentLevelCash / (float)playerMaxLevelCash;
+        int playerMaxLevelExp = _define.ExpOnLevel[ResourceLoader.Player.Level] - _define.ExpOnLevel[ResourceLoader.Player.Level - 1];
+        int playerCurrentLevelExp = ResourceLoader.Player.Exp - _define.ExpOnLevel[ResourceLoader.Player.Level - 1];
+        float levelScale = (float)playerCurrentLevelExp / (float)playerMaxLevelExp;
 
         // Recursion applies one level-up per call, each with its own sound and popup, until Exp
         // falls below the next threshold or the last level in ExpOnLevel is reached.
@@ -171,8 +171,8 @@ public class UIViewController : MonoBehaviour
         // open.
         if (GridController.Instance.isAnyPopupShowed)
         {
-            SupplyInfoPopup flowerInfoPopup = FindObjectOfType<SupplyInfoPopup>();
-            if(flowerInfoPopup != null)flowerInfoPopup.Close();
+            SupplyInfoPopup supplyInfoPopup = FindObjectOfType<SupplyInfoPopup>();
+            if(supplyInfoPopup != null)supplyInfoPopup.Close();
         }
     }
 
