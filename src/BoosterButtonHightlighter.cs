@@ -45,7 +45,7 @@ public class BoosterButtonHightlighter : MonoBehaviour
     private void UpdateButtonState()
     {
         // Read in Init and before each sweep, so the sweeps follow the current sprite.
-        state = parentSpriteRenderer.sprite.name == _define.BoosterOffButtonSpriteName ? true : false;
+        state = parentSpriteRenderer.sprite.name == _define.BoosterOffButtonSpriteName;
     }
 
     private IEnumerator AnimHighlighter()

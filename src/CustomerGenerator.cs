@@ -46,17 +46,15 @@ public static class CustomerGenerator
             }
 
             order.Add(flowerType, amount);
-            var flower = usedFlowerList[randomFlowerIndex];
             // Removing the picked flower keeps types distinct, so Add never sees a duplicate key.
-            usedFlowerList.Remove(flower);
+            usedFlowerList.RemoveAt(randomFlowerIndex);
         }
 
         foreach (var o in order)
         {
             // Truncated per flower. For example, a shop cost of 25 and an amount of 4 give
             // (int)(2.5 * 4) = 10 coins.
-            int multiplier = (int) (ResourceLoader.FlowerShopCost[o.Key] / 10f * o.Value);
-            reward += multiplier;
+            reward += (int) (ResourceLoader.FlowerShopCost[o.Key] / 10f * o.Value);
         }
 
         int customerSpriteIdx = 0;
@@ -91,8 +89,7 @@ public static class CustomerGenerator
         var sprite = ResourceLoader.Customer[customerSpriteIdx];
 
 
-        Customer customer = new Customer(reward, order, sprite, false);
-        return customer;
+        return new Customer(reward, order, sprite, false);
     }
 
     private static bool isTutorItemGenerated = false;

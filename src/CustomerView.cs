@@ -51,7 +51,7 @@ public class CustomerView : MonoBehaviour
                 canvasGroup.blocksRaycasts = false;
                 canvasGroup.alpha = 1;
                 canvasGroup.ignoreParentGroups = false;
-                rewardLayout.gameObject.SetActive(false);
+                rewardLayout.SetActive(false);
                 orderBackground.gameObject.SetActive(false);
                 // orderQueue must be set through SetOrderQueueForOrderComplete first. The button
                 // is disabled right after, so one order completes once.
@@ -129,7 +129,7 @@ public class CustomerView : MonoBehaviour
 
     public GameObject GetRewardLayout()
     {
-        return rewardLayout.gameObject;
+        return rewardLayout;
     }
 
     public GameObject GetOrderBackGround()
@@ -191,12 +191,11 @@ public class CustomerView : MonoBehaviour
         {
             orderLayouts[order.Count -1].SetLayoutState(true);
             activeOrderLayout = orderLayouts[order.Count - 1];
-            var currentLayout = orderLayouts[order.Count - 1];
 
             // Element i is paired with the i-th key in dictionary order. The layout needs at least
             // as many elements as flowers in the order.
             var orderTypes = order.Keys.ToList();
-            var orderElements = currentLayout.GetOrderElements();
+            var orderElements = activeOrderLayout.GetOrderElements();
             for (var i = 0; i < order.Count; i++)
             {
                 orderElements[i].SetOrderData(ResourceLoader.FlyingLeafes[orderTypes[i]], order[orderTypes[i]].ToString());

@@ -21,14 +21,14 @@ public class Flower : BaseObject
 
         // A flower restored as full starts one below the maximum and gets a single 0.1 s tick,
         // which tops it up and sets isFull.
-        if (remainingTime == 0 && currCount == 0 && isFull == true)
+        if (remainingTime == 0 && currCount == 0 && isFull)
         {
             count = flower.MaximumIncome[flower.Level - 1] - 1;
             time = 0.1f;
-            newTimer = new Timers.Timer(time, (uint)1, IncreaseCropCount);
+            newTimer = new Timers.Timer(time, 1, IncreaseCropCount);
         }
 
-        if (remainingTime == 0 && currCount == 0 && isFull == false)
+        if (remainingTime == 0 && currCount == 0 && !isFull)
         {
             count = 0;
             time = flower.IncomeTime[flower.Level - 1];
@@ -83,8 +83,7 @@ public class Flower : BaseObject
         isFull = false;
         time = flower.IncomeTime[flower.Level - 1];
         count = 0;
-        Timers.Timer newTimer;
-        newTimer = new Timers.Timer(time / flower.MaximumIncome[flower.Level - 1], (uint)flower.MaximumIncome[flower.Level - 1], IncreaseCropCount);
+        Timers.Timer newTimer = new Timers.Timer(time / flower.MaximumIncome[flower.Level - 1], (uint)flower.MaximumIncome[flower.Level - 1], IncreaseCropCount);
         SetTimer(newTimer);
         Timers.TimersManager.SetTimer(this, GetTimer());
     }

@@ -27,7 +27,7 @@ public class FlowerDrawer : MonoBehaviour
             child.GetComponent<SpriteRenderer>().sprite = ResourceLoader.ObjectsSprites[type].Where(x => x.name == child.name).First();
             }
         }
-        stages[level - 1].gameObject.SetActive(true);
+        stages[level - 1].SetActive(true);
         
     }
 
@@ -40,8 +40,7 @@ public class FlowerDrawer : MonoBehaviour
         {
             if (stages[i].activeSelf) {
                 if (i > 0) {
-                    int fullNum = i + 1;
-                    stages[i].GetComponent<Animator>().Play("wave" + fullNum);
+                    stages[i].GetComponent<Animator>().Play("wave" + (i + 1));
                 } else 
                 {
                     stages[i].GetComponent<Animator>().Play("wave");
@@ -102,7 +101,7 @@ public class FlowerDrawer : MonoBehaviour
                 {
                     child.GetComponent<SpriteRenderer>().sprite = null;
                 }
-                stages[i].gameObject.SetActive(false);
+                stages[i].SetActive(false);
             }
         }
     }

@@ -103,8 +103,7 @@ public class GestureController : MonoBehaviour
                             // The flower leaves its cell and its timer is paused while dragged.
                             // The backup is handed to OnMix so a handler can place or restore it.
                             pulledObjectBackUp = touchedCell.GetObj();
-                            Flower ptch = (Flower)pulledObjectBackUp;
-                            ptch.GetTimer().SetPaused(true);
+                            ((Flower)pulledObjectBackUp).GetTimer().SetPaused(true);
                             touchedCell.SetObject(null);
                             IsDragging = true;
                             SoundController.Instance.PlaySound(_define.PotSelected);

@@ -108,11 +108,8 @@ public class MixController : MonoBehaviour
             }
             else
             {
-                BaseObject pulledFlower = pulledBaseObject;
-                BaseObject mixingFlower = mixingCell.GetObj();
-
-                SetMixResuls(mixingCell,pulledFlower);
-                SetMixResuls(originCell,mixingFlower);
+                SetMixResuls(mixingCell,pulledBaseObject);
+                SetMixResuls(originCell,mixingObj);
 
                 return;
             }
@@ -186,9 +183,8 @@ public class MixController : MonoBehaviour
             current.GetTimer().SetPaused(false);
         }
 
-        BaseObject flower = baseObject;
-        flower.StandedCells = new Cell[]{cell};
-        GridController.Instance.SpawnObjectAtCell(cell, flower);
+        baseObject.StandedCells = new Cell[]{cell};
+        GridController.Instance.SpawnObjectAtCell(cell, baseObject);
         ProgressController.Instance.SaveGame();
     }
 

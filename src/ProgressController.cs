@@ -44,8 +44,7 @@ public class ProgressController
         }
         else
         {
-            Save save = CreateSaveGameObject();
-            return save;
+            return CreateSaveGameObject();
         }
     }
 

@@ -37,7 +37,7 @@ public abstract class ToggleButton : MonoBehaviour
 	public void Toggle()
 	{
 		// 1 becomes 0, and any other value becomes 1.
-		state = state.ToString().Equals ("1") ? 0 : 1;
+		state = state == 1 ? 0 : 1;
 		SetNewState();
 	}
 	

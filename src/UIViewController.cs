@@ -135,7 +135,7 @@ public class UIViewController : MonoBehaviour
         // Exp 160 give a fill of 60/150 = 0.4.
         int playerMaxLevelExp = _define.ExpOnLevel[ResourceLoader.Player.Level] - _define.ExpOnLevel[ResourceLoader.Player.Level - 1];
         int playerCurrentLevelExp = ResourceLoader.Player.Exp - _define.ExpOnLevel[ResourceLoader.Player.Level - 1];
-        float levelScale = (float)playerCurrentLevelExp / (float)playerMaxLevelExp;
+        float levelScale = (float)playerCurrentLevelExp / playerMaxLevelExp;
 
         // Recursion applies one level-up per call, each with its own sound and popup, until Exp
         // falls below the next threshold or the last level in ExpOnLevel is reached.

@@ -124,7 +124,6 @@ namespace Dordevel.UI
 				{
 					if (result)
 					{
-						var k = 2.0f;
 						var currCount = flower.GetTimer().RemainingTime();
 						// Back and close are disabled so the popup cannot be left while the boost
 						// tweens are running.
@@ -135,10 +134,9 @@ namespace Dordevel.UI
 						harvestButton.enabled = false;
 						var maxCount = flower.GetSO().MaximumIncome[flower.GetSO().Level - 1];
 						var defaultTime = flower.GetSO().IncomeTime[flower.GetSO().Level - 1];
-						var allTime = defaultTime;
 						// Animation length is the remaining fraction of one income period times 2,
 						// e.g. 30 s left of 60 s gives 1 s.
-						var time = currCount / allTime * k;
+						var time = currCount / defaultTime * 2;
 
 						StopAllCoroutines();
 						flower.LaunchAnimFromBoost();

@@ -94,9 +94,8 @@ namespace Dordevel.UI
 
 		public void ShowFlowerInfoPopup(Flower flower)
 		{
-            object[] temp = { flower };
             SoundController.Instance.PlaySound(_define.WindowOpen);
-            ScreenController.Show<FlowerInfoPopup>(temp);
+            ScreenController.Show<FlowerInfoPopup>(new object[] { flower });
             PlaySound();
         }
 

@@ -23,11 +23,9 @@ namespace Dordevel.UI
 		{
 			var level = ResourceLoader.Player.Level;
 
-			var flowersList = new List<FlowerSO>(ResourceLoader.FlowersDB);
 			// Expects one flower whose OpenLevel equals the new player level, and the first match
 			// is used.
-			var flowersListBundle = flowersList.Where(x => x.OpenLevel == level);
-			var flower = flowersListBundle.FirstOrDefault();
+			var flower = ResourceLoader.FlowersDB.Where(x => x.OpenLevel == level).FirstOrDefault();
 			descText.text = string.Format(Localizator.s("levelup_description").Replace("<br>","\n"), Localizator.s(flower.Type));
 
 			newFlowerIcon.sprite = ResourceLoader.WarehouseIcons[flower.Type];

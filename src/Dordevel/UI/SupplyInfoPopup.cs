@@ -22,9 +22,7 @@ namespace Dordevel.UI
 
 			foreach (var item in ResourceLoader.SupplyCounts)
 			{
-				var flowersList = new List<FlowerSO>(ResourceLoader.FlowersDB);
-
-				var flower = flowersList.Where(x => x.Type == item.Key).FirstOrDefault();
+				var flower = ResourceLoader.FlowersDB.Where(x => x.Type == item.Key).FirstOrDefault();
 				// Only flowers already unlocked at the player's level are listed, and each supply
 				// key must match a flower type in the database.
 				if (flower.OpenLevel <= ResourceLoader.Player.Level)
