@@ -80,7 +80,7 @@ public class Cell : MonoBehaviour
     }
 
     public void UnDarkenCell(){
-        drawer.SetUnColor(new Color(1f,1f,1f));
+        drawer.SetUnColor(Color.white);
     }
 
     private void DrawPrice()

@@ -30,7 +30,7 @@ public class CustomerView : MonoBehaviour
     private OrderQueue orderQueue;
 
     private readonly Color notCompleteOrderColor = new Color(0.6117647f, 0.25882354f, 0f);
-    private readonly Color completeOrderColor = new Color(1f, 1f, 1f);
+    private readonly Color completeOrderColor = Color.white;
     private bool isComplete;
 
     private CanvasGroup canvasGroup;

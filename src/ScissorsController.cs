@@ -138,9 +138,9 @@ public class ScissorsController : MonoBehaviour
                     if (ruler.magnitude > 10)
                     {
                         var a = Mathf.Atan2(ruler.y, ruler.x);
-                        // 57.29578 converts radians to degrees, and the -90 points the blade along
+                        // Rad2Deg converts radians to degrees, and the -90 points the blade along
                         // the drag, e.g. a straight-up drag (pi/2) gives 0 degrees.
-                        scissorsAnim.transform.rotation = Quaternion.Euler(0f, 0f, 57.29578f * a - 90);
+                        scissorsAnim.transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Rad2Deg * a - 90);
                         ruler = Vector2.zero;
                     }
 

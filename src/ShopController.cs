@@ -21,7 +21,7 @@ public class ShopController : MonoBehaviour
 	private bool isInited;
 
 	private readonly Color32 noMoneyColor = new Color32(233,24,45,255);
-	private readonly Color enoughMoneyColor = new Color32(255,255,255,255);
+	private readonly Color enoughMoneyColor = Color.white;
 	public void Init()
     {
         // Works on a copy, so removing flowers already placed leaves ResourceLoader.FlowersDB

@@ -133,6 +133,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float Rad2Deg = 57.29578f;
         public static int Abs(int value) { return Math.Abs(value); }
         public static float Abs(float value) { return Math.Abs(value); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
