@@ -145,7 +145,7 @@ public class OrderQueue : MonoBehaviour
         switch (sprites.Count)
         {
             case 1:
-                foreach (var material  in splashParticles)
+                foreach (var material in splashParticles)
                 {
                     material.mainTexture = sprites[0].texture;
                     GameObject currentParticle = Instantiate(customerSplashParticles, customerPosition, Quaternion.identity);
